@@ -198,7 +198,7 @@ namespace Fennelia.Grid
             }
         }
         /// <summary> Get A diagonal-including neighbor of a specified index. </summary>
-        public int2 GetDiagonalNeighbor(int index) => GetDiagonalNeighbor(int2.zero, index);
+        public int2 GetDiagonalNeighbor(int index) => GetDiagonalNeighbor(Unity.Mathematics.int2.zero, index);
         /// <summary> Gets all of the points within a circle of a specified radius that lie within the map </summary>
         public void PointsInCircle(int2 point, int radius, NativeArray<int2> array, out int length)
         {
