@@ -33,10 +33,6 @@ namespace Fennelia.Grid
         }
         float3 SquarePointToWorld(float2 point, int elevation, bool applyLean)
         {
-            // offset is added here and once more in the next line, so the centre ends up moved by
-            // twice the offset.
-            point += offset;
-
             float aX = point.x + this.offset.x, aY = elevationStep * elevation, z = point.y + this.offset.y;
             if (!applyLean)
                 return new float3(aX, aY, z);

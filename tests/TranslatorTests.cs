@@ -31,6 +31,15 @@ namespace Fennelia.Grid.Tests
         }
 
         [Fact]
+        public void SquareOffset_ShiftsCellsOnceAndTheRoundTripHolds()
+        {
+            var square = Make(TranslatorType.Square);
+            square.offset = new int2(2, 3);
+            Near(new float3(2, 0, 3), square.PointToWorld(int2.zero));
+            Assert.Equal(new int2(4, 5), square.WorldToPoint(square.PointToWorld(new int2(4, 5), 1)));
+        }
+
+        [Fact]
         public void PointToWorld_PlacesTheCellAtItsElevationAndLean()
         {
             Near(new float3(4, 0.4f, 5 + 0.4f * 0.75f), Make(TranslatorType.Square).PointToWorld(new int2(4, 5), 2));
