@@ -212,10 +212,9 @@ namespace Fennelia.Grid
         /// <summary> Gets all of the points in a line, dimensions are scratched to be either a full straight or horizontal/diagonal line </summary>
         public void PointsInLine(int2 start, int2 end, NativeArray<int2> array, out int length)
         {
-            // A single point writes one cell but reports length 0, unlike the other cases, where
-            // length counts every cell written.
+            // A single point is a line of one cell; length counts every cell written.
             if (all(start == end))
-            { array[0] = start; length = 0; return; }
+            { array[0] = start; length = 1; return; }
             
             switch (type)
             {

@@ -163,6 +163,17 @@ namespace Fennelia.Grid.Tests
         }
 
         [Fact]
+        public void PointsInLine_FromACellToItself_IsThatOneCell()
+        {
+            foreach (var type in new[] { TranslatorType.Square, TranslatorType.Hexagon })
+            {
+                var cells = new NativeArray<int2>(10, Allocator.Temp);
+                Make(type).PointsInLine(new int2(3, 3), new int2(3, 3), cells, out int length);
+                Assert.Equal(new[] { new int2(3, 3) }, Written(cells, length));
+            }
+        }
+
+        [Fact]
         public void Distance_CountsStepsAndDistancePythagoreanRoundsUp()
         {
             var square = Make(TranslatorType.Square);
