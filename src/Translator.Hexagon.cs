@@ -107,9 +107,7 @@ namespace Fennelia.Grid
             //Get a random section of the hexagon, in the form of a corner & adjecent corner
             //then get a random position in between both corners
             //if offset is greater than 0, choose a point in between
-            int section = (int)round(random.NextFloat() * (hexagonCornerCount - 1));
-            // Section is 0..5, but rounding gives 0 and 5 only half the weight of the middle
-            // sections.
+            int section = (int)(random.NextFloat() * hexagonCornerCount);
             float3 corner1 = HexagonGetWorldSpaceCorner(section),
                 corner2 = HexagonGetWorldSpaceCorner(section + 1 >= hexagonCornerCount ? 0 : section + 1);
             float3 position = lerp(corner1, corner2, random.NextFloat());

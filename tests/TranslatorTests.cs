@@ -65,6 +65,22 @@ namespace Fennelia.Grid.Tests
         }
 
         [Fact]
+        public void HexagonRandomSpots_SpreadEvenlyOverTheSixSections()
+        {
+            var hexagon = Make(TranslatorType.Hexagon);
+            float3 centre = hexagon.PointToWorld(new int2(4, 4));
+            var counts = new int[6];
+            for (int i = 0; i < 6000; i++)
+            {
+                float3 spot = hexagon.PointToRandomWorld(new int2(4, 4), 0.5f, 0.5f);
+                float degrees = MathF.Atan2(spot.x - centre.x, spot.z - centre.z) * 180 / MathF.PI;
+                counts[(int)((degrees + 360) % 360 / 60)]++;
+            }
+            foreach (int count in counts)
+                Assert.InRange(count / 6000f, 0.13f, 0.20f);
+        }
+
+        [Fact]
         public void IsWithinMap_AcceptsOnlyCellsOfTheMap()
         {
             foreach (var type in new[] { TranslatorType.Square, TranslatorType.Hexagon })
