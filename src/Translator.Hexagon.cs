@@ -66,7 +66,7 @@ namespace Fennelia.Grid
             float _y = round(-cube.z - cube.y);
 
             //adds +half if position.y isn't equal, which is the easiest way to test this without trigonometry
-            float half = HEXAGON_RADIUS_INNER * (_y % 2);
+            float half = 0.5f * (_y % 2);
             // For negative rows _y % 2 is -1, so the shift flips sign there.
             cube.x -= half;
 
