@@ -12,10 +12,10 @@ namespace Fennelia.Grid
         /// <summary>
         /// Corners lie half a unit from the centre, so each cell is 1 x 1 world unit.
         /// </summary>
-        static readonly float3 corner0 = new float3(-0.5f, 0, -0.5f);
-        static readonly float3 corner1 = new float3(-0.5f, 0, 0.5f);
-        static readonly float3 corner2 = new float3(0.5f, 0, 0.5f);
-        static readonly float3 corner3 = new float3(0.5f, 0, -0.5f);
+        static readonly float3 squareCorner0 = new float3(-0.5f, 0, -0.5f);
+        static readonly float3 squareCorner1 = new float3(-0.5f, 0, 0.5f);
+        static readonly float3 squareCorner2 = new float3(0.5f, 0, 0.5f);
+        static readonly float3 squareCorner3 = new float3(0.5f, 0, -0.5f);
 
         static readonly byte squareNeighborCount = 4;
 
@@ -70,10 +70,10 @@ namespace Fennelia.Grid
         {
             switch (index)
             {
-                case 0: return corner3;
-                case 3: return corner2;
-                case 2: return corner1;
-                case 1: return corner0;
+                case 0: return squareCorner3;
+                case 3: return squareCorner2;
+                case 2: return squareCorner1;
+                case 1: return squareCorner0;
                 default: throw new IndexOutOfRangeException($"A square only has 4 corners (index was {index})");
             }
         }
