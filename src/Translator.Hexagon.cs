@@ -81,14 +81,14 @@ namespace Fennelia.Grid
         {
             point += offset;
 
-            float aX = (point.x + (point.y * 0.5f - (int)(point.y / 2))) * HEXAGON_DIAMETER_INNER,
-                aY = elevationStep * elevation,
+            float x = (point.x + (point.y * 0.5f - (int)(point.y / 2))) * HEXAGON_DIAMETER_INNER,
+                y = elevationStep * elevation,
                 z = point.y * (HEXAGON_RADIUS_OUTER * 1.5f);
             // Lean shifts z by half the height, so higher cells are drawn further back in the
             // slanted view.
             if (!applyLean)
-                return new float3(aX, aY, z);
-            return ApplyHexagonLean(new float3(aX, aY, z));
+                return new float3(x, y, z);
+            return ApplyHexagonLean(new float3(x, y, z));
         }
         float3 ApplyHexagonLean(float3 original, float magnitude = 1)
         {

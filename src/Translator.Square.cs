@@ -33,10 +33,10 @@ namespace Fennelia.Grid
         }
         float3 SquarePointToWorld(float2 point, int elevation, bool applyLean)
         {
-            float aX = point.x + this.offset.x, aY = elevationStep * elevation, z = point.y + this.offset.y;
+            float x = point.x + this.offset.x, y = elevationStep * elevation, z = point.y + this.offset.y;
             if (!applyLean)
-                return new float3(aX, aY, z);
-            return ApplySquareLean(new float3(aX, aY, z));
+                return new float3(x, y, z);
+            return ApplySquareLean(new float3(x, y, z));
         }
         float3 ApplySquareLean(float3 original, float magnitude = 1)
         {
