@@ -56,22 +56,22 @@ namespace Fennelia.Grid
             if (removeLean)
                 world = RemoveHexagonLean(world);
 
-            float _x = world.x / (HEXAGON_DIAMETER_INNER), _z = world.z / (HEXAGON_RADIUS_OUTER * 3);
-            float3 cube = new float3(_x, _x, -_x); //q, q, -q
-            cube.y -= _z;
-            cube.z -= _z;
+            float x = world.x / (HEXAGON_DIAMETER_INNER), z = world.z / (HEXAGON_RADIUS_OUTER * 3);
+            float3 cube = new float3(x, x, -x); //q, q, -q
+            cube.y -= z;
+            cube.z -= z;
 
             // The rounded row is taken before the column so the odd-row half shift can depend on
             // it.
-            float _y = round(-cube.z - cube.y);
+            float y = round(-cube.z - cube.y);
 
             //adds +half if position.y isn't equal, which is the easiest way to test this without trigonometry
-            float half = 0.5f * (_y % 2);
-            // For negative rows _y % 2 is -1, so the shift flips sign there.
+            float half = 0.5f * (y % 2);
+            // For negative rows y % 2 is -1, so the shift flips sign there.
             cube.x -= half;
 
             //as per wikipedia, since r is always 0
-            return int2((int)round(cube.x), (int)_y) - offset;
+            return int2((int)round(cube.x), (int)y) - offset;
         }
         /// <summary>
         /// Odd rows sit half a cell right: for point.y = 3 the x term is 3 * 0.5 - 1 = 0.5 cells,
