@@ -122,8 +122,8 @@ namespace Fennelia.Grid
         {
             // A negative odd row gives -1 here and takes size.x - 1, but point.y >= 0 rejects it
             // anyway.
-            int evenX = point.y % 2 == 0 ? size.x : size.x - 1;
-            return point.x >= 0 && point.x < evenX && point.y >= 0 && point.y < size.y;
+            int rowWidth = point.y % 2 == 0 ? size.x : size.x - 1;
+            return point.x >= 0 && point.x < rowWidth && point.y >= 0 && point.y < size.y;
         }
         float3 HexagonGetWorldSpaceCorner(int index)
         {
@@ -144,15 +144,15 @@ namespace Fennelia.Grid
         /// </summary>
         int2 HexagonGetNeighbor(int2 point, int index)
         {
-            int y = point.y % 2 == 0 ? 0 : 1;
+            int rowShift = point.y % 2 == 0 ? 0 : 1;
             switch (index)
             {
-                case 0: return new int2(point.x + y, point.y + 1);
+                case 0: return new int2(point.x + rowShift, point.y + 1);
                 case 1: return new int2(point.x + 1, point.y);
-                case 2: return new int2(point.x + y, point.y - 1);
-                case 3: return new int2(point.x + y - 1, point.y - 1);
+                case 2: return new int2(point.x + rowShift, point.y - 1);
+                case 3: return new int2(point.x + rowShift - 1, point.y - 1);
                 case 4: return new int2(point.x - 1, point.y);
-                case 5: return new int2(point.x + y - 1, point.y + 1);
+                case 5: return new int2(point.x + rowShift - 1, point.y + 1);
                 default: throw new IndexOutOfRangeException($"A hexagon only has 6 neighbors (index was {index})");
             }
         }

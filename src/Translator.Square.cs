@@ -115,7 +115,7 @@ namespace Fennelia.Grid
         void SquarePointsInCircle(int2 point, int radius, NativeArray<int2> array, out int length)
         {
             int yBottom = point.y - radius, yTop = point.y + radius;
-            int checkSum = (radius * radius);
+            int radiusSquared = (radius * radius);
             
             length = 0;
 
@@ -124,7 +124,7 @@ namespace Fennelia.Grid
                 int xLeft = point.x - radius, xRight = point.x + radius;
                 for (int x = xLeft; x <= xRight; x++)
                 {
-                    if ((x - point.x) * (x -point.x) + (y - point.y) * (y -point.y) > checkSum)
+                    if ((x - point.x) * (x -point.x) + (y - point.y) * (y -point.y) > radiusSquared)
                         continue;
 
                     var newPoint = new int2(x, y);
