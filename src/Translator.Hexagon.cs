@@ -106,14 +106,14 @@ namespace Fennelia.Grid
         {
             //Get a random section of the hexagon, in the form of a corner & adjecent corner
             //then get a random position in between both corners
-            //if offset is greater than 0, choose a point in between
+            //if distance is greater than 0, choose a point in between
             int section = (int)(random.NextFloat() * hexagonCornerCount);
             float3 corner1 = HexagonGetWorldSpaceCorner(section),
                 corner2 = HexagonGetWorldSpaceCorner(section + 1 >= hexagonCornerCount ? 0 : section + 1);
             float3 position = lerp(corner1, corner2, random.NextFloat());
 
-            float offset = lerp(distanceFromCenter, distanceFromCenter + strength, random.NextFloat());
-            return HexagonPointToWorld(point, elevation, true) + lerp(float3.zero, position, offset);
+            float distance = lerp(distanceFromCenter, distanceFromCenter + strength, random.NextFloat());
+            return HexagonPointToWorld(point, elevation, true) + lerp(float3.zero, position, distance);
         }
         /// <summary>
         /// Odd rows hold one cell fewer because they are shifted half a cell right.
@@ -204,10 +204,8 @@ namespace Fennelia.Grid
             // one to a cell; the lean is left off on both sides so they match.
             for (int i = 0; i <= length; i++)
             {
-                float3 lerp = math.lerp(worldStart, worldEnd, 1.0f / length * i);
-                var newPoint = HexagonWorldToPoint(lerp, false);
-                
-                array[i] = newPoint;
+                float3 world = lerp(worldStart, worldEnd, 1.0f / length * i);
+                array[i] = HexagonWorldToPoint(world, false);
             }
 
             // Turns the step count into the number of written points.
