@@ -21,7 +21,7 @@ namespace Fennelia.Grid.Tests
             Assert.Equal(expected.z, actual.z, 4);
         }
 
-        // The jobs, one test each.
+        // The main calls, one test each.
 
         [Fact]
         public void WorldToPoint_FindsTheCellOfAWorldPosition()
@@ -208,7 +208,7 @@ namespace Fennelia.Grid.Tests
             Assert.Equal(new int2(3, 4), translator.IndexToPoint(43));
         }
 
-        // The rules the jobs rest on.
+        // The rules those calls rest on.
 
         [Fact]
         public void DisableLean_LeavesTheLeanOffBothWays()
